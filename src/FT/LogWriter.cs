@@ -16,11 +16,12 @@ namespace FT
         public static void WriteLog(string strSource, string strMethod, string strMessage)
         {
             string strFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
+            DateTime dtNow = DateTime.Now;
             lock (objLock)
             {
                 Directory.CreateDirectory(strFolder);
-                File.AppendAllText(Path.Combine(strFolder, DateTime.Now.ToString("yyyyMMdd") + ".log"),
-                    DateTime.Now.ToString("HH:mm:ss.fff") + "|" + strSource + "|" + strMethod + "|" + strMessage + Environment.NewLine);
+                File.AppendAllText(Path.Combine(strFolder, dtNow.ToString("yyyyMMdd") + ".log"),
+                    dtNow.ToString("HH:mm:ss.fff") + "|" + strSource + "|" + strMethod + "|" + strMessage + Environment.NewLine);
             }
         }
     }
