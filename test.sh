@@ -32,23 +32,24 @@ pack()
 {
     python3 -c "import zlib, base64, urllib.parse, sys; print(urllib.parse.quote(base64.b64encode(zlib.compress(sys.argv[1].encode())), safe=''))" "$1"
 }
-strRows='1|22|DER|Sell A|POSITIONAL$1|22|EQ|Buy A|INTRADAY'
-strTagged='1|22|EQ|Buy A|INTRADAY'
-check "plain query" "SegmentID=1&Token=22" "$strRows"
-check "categories, any scrip" "Categories=DER" '1|22|DER|Sell A|POSITIONAL'
-check "reco tags" "SegmentID=1&Token=22&Categories=EQ,DER&RecoTags=INTRADAY" "$strTagged"
-check "no records" "SegmentID=9&Token=22" 'No records found'
-check "empty segment" "SegmentID=&Token=22" ''
-grep -q 'GetRecommendation|System.FormatException' web/Logs/2*.log
-ok "empty segment logged"
-check "param" "param=$(pack 'SegmentID=1&Token=22&Categories=EQ,DER&RecoTags=INTRADAY')" "$strTagged"
-check "param without reco tags" "param=$(pack 'SegmentID=1&Token=22')" "$strRows"
-grep -q 'RecoTags key is not passed' web/Logs/2*.log
-ok "missing reco tags logged"
 strSecret=$(sed -n 's/.*"SessionKey" value="\([^"]*\)".*/\1/p' web/Web.config)
 strKey=$(printf '7|3|0' | openssl dgst -sha256 -hmac "$strSecret" | awk '{ print toupper($NF) }')
-check "right key" "SegmentID=1&Token=22&UserId=7&GroupId=3&SessionId=$strKey" "$strRows"
+strAuth="UserId=7&GroupId=3&SessionId=$strKey"
+strRows='1|22|DER|Sell A|POSITIONAL$1|22|EQ|Buy A|INTRADAY'
+strTagged='1|22|EQ|Buy A|INTRADAY'
+check "plain query" "SegmentID=1&Token=22&$strAuth" "$strRows"
+check "categories, any scrip" "Categories=DER&$strAuth" '1|22|DER|Sell A|POSITIONAL'
+check "reco tags" "SegmentID=1&Token=22&Categories=EQ,DER&RecoTags=INTRADAY&$strAuth" "$strTagged"
+check "no records" "SegmentID=9&Token=22&$strAuth" 'No records found'
+check "empty segment" "SegmentID=&Token=22&$strAuth" ''
+grep -q 'GetRecommendation|System.FormatException' web/Logs/2*.log
+ok "empty segment logged"
+check "param" "param=$(pack "SegmentID=1&Token=22&Categories=EQ,DER&RecoTags=INTRADAY&$strAuth")" "$strTagged"
+check "param without reco tags" "param=$(pack "SegmentID=1&Token=22&$strAuth")" "$strRows"
+grep -q 'RecoTags key is not passed' web/Logs/2*.log
+ok "missing reco tags logged"
 check "wrong key" "SegmentID=1&Token=22&UserId=7&GroupId=3&SessionId=WRONG" 'Key passed is incorrect or blank'
+check "no key" "SegmentID=1&Token=22&UserId=7&GroupId=3" 'Key passed is incorrect or blank'
 ./run.sh stop
 echo "$intPassed passed, $intFailed failed"
 [ $intFailed = 0 ]

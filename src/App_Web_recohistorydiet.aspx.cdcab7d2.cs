@@ -145,7 +145,7 @@ public class RecoHistoryDiet : BasePageUI, System.Web.SessionState.IRequiresSess
         LogWriter.WriteLog("RecoHistoryDiet.aspx", "Page_Load", "SegmentID:" + strMktSegmentID + ": Token:" + strToken + ": Categories:" + strAllowedNewsCategories + " :SessionID : " + (strSessionID.Length > 0 ? "****" : "") + " :UserID: " + strUserID
             + " :GroupID: " + strGroupId + "RecoTags: " + strRecoTags);
 
-        if (CommonMethods.GetSessionId(strUserID, strGroupId, 0) != strSessionID && strSessionID.Length > 0 && strUserID.Length > 0 && strGroupId.Length > 0)
+        if (CommonMethods.GetSessionId(strUserID, strGroupId, 0) != strSessionID || strSessionID.Length == 0 || strUserID.Length == 0 || strGroupId.Length == 0)
         {
             Response.Write("Key passed is incorrect or blank");
             return;
