@@ -103,42 +103,42 @@ public class RecoHistoryDiet : BasePageUI, System.Web.SessionState.IRequiresSess
             string[] arr1 = decryptedData.Split('&');
             foreach (string item in arr1)
             {
-                string[] arr = item.ToString().Split('=');
+                string[] arr = item.Split('=');
                 param.Add(arr[0], arr[1]);
             }
 
             if (param.ContainsKey("SegmentID"))
-                strMktSegmentID = Convert.ToString(param["SegmentID"]);
+                strMktSegmentID = param["SegmentID"];
             else
                 strMktSegmentID = "-1";
 
             if (param.ContainsKey("Token"))
-                strToken = Convert.ToString(param["Token"]);
+                strToken = param["Token"];
             else
                 strToken = "-1";
 
             if (param.ContainsKey("Categories"))
-                strAllowedNewsCategories = Convert.ToString(param["Categories"]);
+                strAllowedNewsCategories = param["Categories"];
             else
                 strAllowedNewsCategories = "";
 
             if (param.ContainsKey("SessionId"))
-                strSessionID = Convert.ToString(param["SessionId"]);
+                strSessionID = param["SessionId"];
             else
                 strSessionID = "";
 
             if (param.ContainsKey("UserId"))
-                strUserID = Convert.ToString(param["UserId"]);
+                strUserID = param["UserId"];
             else
                 strUserID = "";
 
             if (param.ContainsKey("GroupId"))
-                strGroupId = Convert.ToString(param["GroupId"]);
+                strGroupId = param["GroupId"];
             else
                 strGroupId = "";
 
             if (param.ContainsKey("RecoTags"))
-                strRecoTags = Convert.ToString(param["RecoTags"]);
+                strRecoTags = param["RecoTags"];
             else
                 LogWriter.WriteLog("RecoHistoryDiet.aspx", "Page_Load", "RecoTags key is not passed");
         }
