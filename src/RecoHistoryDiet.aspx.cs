@@ -98,9 +98,9 @@ public class RecoHistoryDiet : BasePageUI, System.Web.SessionState.IRequiresSess
                 strParams = Request.QueryString["param"].Trim();
             }
 
-            string decryptedData = jZlib.UnCompressDataJZLib(strParams);
-            LogWriter.WriteLog("RecoHistoryDiet.aspx", "Decrypted", "Length: " + (decryptedData == null ? 0 : decryptedData.Length));
-            string[] arr1 = decryptedData.Split('&');
+            string strDecompressedData = jZlib.UnCompressDataJZLib(strParams);
+            LogWriter.WriteLog("RecoHistoryDiet.aspx", "Decrypted", "Length: " + (strDecompressedData == null ? 0 : strDecompressedData.Length));
+            string[] arr1 = strDecompressedData.Split('&');
             foreach (string item in arr1)
             {
                 string[] arr = item.Split('=');
